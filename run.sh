@@ -20,7 +20,7 @@ db() {
 SELECT 'CREATE ROLE jalsano LOGIN PASSWORD ''jalsano''' WHERE NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'jalsano')\gexec
 SELECT 'CREATE DATABASE jalsano_tds OWNER jalsano' WHERE NOT EXISTS (SELECT FROM pg_database WHERE datname = 'jalsano_tds')\gexec
 SQL
-    PGPASSWORD=jalsano psql -q -h localhost -U jalsano -d jalsano_tds -f "$site/App_Data/schema.sql"
+    PGPASSWORD=jalsano PGOPTIONS="-c client_min_messages=warning" psql -q -h localhost -U jalsano -d jalsano_tds -f "$site/App_Data/schema.sql"
 }
 
 start() {

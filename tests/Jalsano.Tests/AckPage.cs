@@ -29,7 +29,7 @@ class AckPage
         AppDomain.CurrentDomain.SetData(".appVPath", "/");
         AppDomain.CurrentDomain.SetData(".hostingVirtualPath", "/");
         AppDomain.CurrentDomain.SetData(".hostingInstallDir", RuntimeEnvironment.GetRuntimeDirectory());
-        // Read the site's Web.config, as the host does.
+        // ConfigurationManager reads the site's Web.config, as in the host, once HttpRuntime has started.
         AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
         HttpRuntime.AppDomainAppVirtualPath.ToString();
     }
