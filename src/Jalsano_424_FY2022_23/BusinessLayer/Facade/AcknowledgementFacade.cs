@@ -12,7 +12,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
     public class AcknowledgementFacade : FacadeBase
     {
         /// <summary>Branch code, form and quarter of the e-return, as the duplicate checks answer.</summary>
-        private const string WhereHeld = "SELECT b.branch_code AS BRANCHCODE, a.form_id AS FORMID, a.quarter_id AS QUARTER FROM ereturn_acknowledgement a JOIN branch b ON b.branch_id = a.branch_id ";
+        private const string SelectHolder = "SELECT b.branch_code AS BRANCHCODE, a.form_id AS FORMID, a.quarter_id AS QUARTER FROM ereturn_acknowledgement a JOIN branch b ON b.branch_id = a.branch_id ";
 
         /// <summary>The branch's e-returns of the form, valid or not: by quarter, the valid one first.</summary>
         public List<Acknowledgement> GetAcknowledgementDetails(int branchID, int formID)
@@ -42,7 +42,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// <summary>The e-returns of other branches, forms or quarters that hold the same receipt no.</summary>
         public DataTable CheckDuplicateReceiptNo(int branchID, int formID, int quarter, string receiptNo)
         {
-            return GetTable(WhereHeld + "WHERE a.receipt_no = @p3 AND @p3 <> '' AND NOT (a.branch_id = @p0 AND a.form_id = @p1 AND a.quarter_id = @p2)",
+            return GetTable(SelectHolder + "WHERE a.receipt_no = @p3 AND @p3 <> '' AND NOT (a.branch_id = @p0 AND a.form_id = @p1 AND a.quarter_id = @p2)",
                 branchID, formID, quarter, receiptNo);
         }
 
@@ -60,7 +60,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// <summary>The other revised entries that hold the same revised RRR no.</summary>
         public DataTable CheckDuplicateRevRRNo(AcknowledgementDetails details)
         {
-            return GetTable(WhereHeld + "JOIN revised_acknowledgement r ON r.ack_id = a.ack_id WHERE r.rev_rr_no = @p0 AND r.rev_ack_id <> @p1",
+            return GetTable(SelectHolder + "JOIN revised_acknowledgement r ON r.ack_id = a.ack_id WHERE r.rev_rr_no = @p0 AND r.rev_ack_id <> @p1",
                 details.RevRRNO, details.RevAckID);
         }
 
