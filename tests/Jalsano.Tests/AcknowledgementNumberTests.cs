@@ -72,7 +72,7 @@ public class AcknowledgementNumberTests
     static string Stored => (string)AckPage.Sql("SELECT string_agg(concat_ws(' ', quarter_id, receipt_no, rr_no, rr_date), ', ' ORDER BY ack_id) FROM ereturn_acknowledgement WHERE branch_id = 1");
 
     const string Returns = @"INSERT INTO ereturn_acknowledgement (branch_id, form_id, quarter_id, receipt_no, is_uploaded, is_valid) VALUES
-        (1, 1, 3, NULL, true, false), (1, 1, 1, NULL, false, true), (1, 1, 2, NULL, true, true), (1, 1, 3, NULL, false, true), (2, 1, 2, '', false, true), (2, 1, 3, 'HELD', false, true)";
+        (1, 1, 3, NULL, true, false), (1, 1, 1, NULL, false, true), (1, 1, 2, NULL, true, true), (1, 1, 3, NULL, false, true), (2, 1, 2, '', false, true), (2, 4, 3, 'HELD', false, true)";
 
     [Fact]
     public void Saving_stores_each_present_quarter_and_tells_of_a_receipt_no_another_branch_holds()
@@ -80,8 +80,8 @@ public class AcknowledgementNumberTests
         AckPage.Sql(Returns);
         AckPage page = Save(new[] { "R1", "", "HELD" }, new[] { "P1", "P2", "" });
 
-        Assert.Equal("3, 1 R1 P1 2022-07-31, 2  P2, 3 HELD ", Stored);
-        Assert.Equal("alert('Receipt No.HELDis already present in \\nBranchCode - B2, Form Type - 24Q & Quarter - Quarter3');", page.Alert);
+        Assert.Equal("3, 1 R1 P1 2022-07-31, 2  P2, 3", Stored);
+        Assert.Equal("alert('Receipt No.HELDis already present in \\nBranchCode - B2, Form Type - 27EQ & Quarter - Quarter3');", page.Alert);
     }
 
     [Fact]
@@ -91,6 +91,8 @@ public class AcknowledgementNumberTests
         Assert.Equal("alert('Duplicate of Reciept NO. Cannot Save..');", Save(new[] { "R1", "R2", "R1" }, new[] { "P1", "P2", "P3" }).Alert);
         Assert.Equal("alert('Duplicate of RRR NO. Cannot Save');", Save(new[] { "R1", "R2", "R3" }, new[] { "P1", "P2", "P2" }).Alert);
         Assert.Equal("alert('Original RRR No.(PRN) cannot be empty.');", Save(new[] { "R1", "R2", "R3" }, new[] { "P1", "", "P3" }).Alert);
+        Assert.Equal("alert('Duplicate of Reciept NO. Cannot Save..');", Save(new[] { "", "R2", "R2" }, new[] { "P1", "P2", "P3" }).Alert);
+        Assert.Equal("alert('Duplicate of RRR NO. Cannot Save');", Save(new[] { "R1", "R2", "R3" }, new[] { "", "P2", "P2" }).Alert);
         Assert.Equal("3, 1, 2, 3", Stored);
     }
 
@@ -103,7 +105,7 @@ public class AcknowledgementNumberTests
     [Fact]
     public void Revised_numbers_of_a_quarter_are_added_edited_and_checked_for_duplicates()
     {
-        AckPage.Sql("INSERT INTO ereturn_acknowledgement (branch_id, form_id, quarter_id, rr_no) VALUES (1, 1, 1, 'P1'), (2, 1, 2, 'P2'); INSERT INTO revised_acknowledgement (ack_id, rev_rr_no) VALUES (2, 'REV-B2')");
+        AckPage.Sql("INSERT INTO ereturn_acknowledgement (branch_id, form_id, quarter_id, rr_no) VALUES (1, 1, 1, 'P1'), (2, 4, 2, 'P2'); INSERT INTO revised_acknowledgement (ack_id, rev_rr_no) VALUES (2, 'REV-B2')");
         AckPage page = new AckPage(1);
         page.Call("GetAcknowledgement");
         page.Click("btnRevQuarter1_Click");
@@ -125,7 +127,7 @@ public class AcknowledgementNumberTests
 
         page.Type("txtRevRRNo", "REV-B2");
         page.Click("btnSubmit_Click");
-        Assert.Equal("alert('Revised RRR No.(PRN) is already present in \\nBranchCode- B2, Form Type - 24Q & Quarter - Quarter2');", page.Alert);
+        Assert.Equal("alert('Revised RRR No.(PRN) is already present in \\nBranchCode- B2, Form Type - 27EQ & Quarter - Quarter2');", page.Alert);
         Assert.Equal(2L, AckPage.Sql("SELECT count(*) FROM revised_acknowledgement"));
 
         page.Click("btnClosed_Click");

@@ -200,7 +200,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         Boolean isValid = false;
 
         //check for Duplicate Entry
-        if ((txtQ1ReceiptNo.Text.Equals(txtQ2ReceiptNo.Text)) || (txtQ1ReceiptNo.Text.Equals(txtQ3ReceiptNo.Text)) || (txtQ1ReceiptNo.Text.Equals(txtQ4ReceiptNo.Text)))
+        if (txtQ1ReceiptNo.Text != "" && ((txtQ1ReceiptNo.Text.Equals(txtQ2ReceiptNo.Text)) || (txtQ1ReceiptNo.Text.Equals(txtQ3ReceiptNo.Text)) || (txtQ1ReceiptNo.Text.Equals(txtQ4ReceiptNo.Text))))
         {
             if (txtQ1ReceiptNo.Text != "")
             {
@@ -244,7 +244,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         {
             //reset isValid
             isValid = false;
-            if ((txtQ1AckNo.Text.Equals(txtQ2AckNo.Text)) || (txtQ1AckNo.Text.Equals(txtQ3AckNo.Text)) || (txtQ1AckNo.Text.Equals(txtQ4AckNo.Text)))
+            if (txtQ1AckNo.Text != "" && ((txtQ1AckNo.Text.Equals(txtQ2AckNo.Text)) || (txtQ1AckNo.Text.Equals(txtQ3AckNo.Text)) || (txtQ1AckNo.Text.Equals(txtQ4AckNo.Text))))
             {
                 if (txtQ1AckNo.Text != "")
                 {
@@ -367,7 +367,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         case 1:
                             if (hdnQuarter1.Value != string.Empty)
                             {
-                                CheckRecieptNo(i, txtQ1ReceiptNo.Text);
+                                if (CheckRecieptNo(i, txtQ1ReceiptNo.Text))
+                                    break;
 
                                 acknowledgement.ReceiptNo = (txtQ1ReceiptNo.Text);
                                 acknowledgement.RRNO = txtQ1AckNo.Text;
@@ -379,7 +380,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         case 2:
                             if (hdnQuarter2.Value != string.Empty)
                             {
-                                CheckRecieptNo(i, txtQ2ReceiptNo.Text);
+                                if (CheckRecieptNo(i, txtQ2ReceiptNo.Text))
+                                    break;
 
                                 acknowledgement.ReceiptNo = (txtQ2ReceiptNo.Text);
                                 acknowledgement.RRNO = txtQ2AckNo.Text;
@@ -391,7 +393,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         case 3:
                             if (hdnQuarter3.Value != string.Empty)
                             {
-                                CheckRecieptNo(i, txtQ3ReceiptNo.Text);
+                                if (CheckRecieptNo(i, txtQ3ReceiptNo.Text))
+                                    break;
 
                                 acknowledgement.ReceiptNo = (txtQ3ReceiptNo.Text);
                                 acknowledgement.RRNO = txtQ3AckNo.Text;
@@ -403,7 +406,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         case 4:
                             if (hdnQuarter4.Value != string.Empty)
                             {
-                                CheckRecieptNo(i, txtQ4ReceiptNo.Text);
+                                if (CheckRecieptNo(i, txtQ4ReceiptNo.Text))
+                                    break;
 
                                 acknowledgement.ReceiptNo = (txtQ4ReceiptNo.Text);
                                 acknowledgement.RRNO = txtQ4AckNo.Text;
@@ -427,7 +431,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         }
     }
 
-    private void CheckRecieptNo(int intQuarter, string ReceiptNo)
+    private bool CheckRecieptNo(int intQuarter, string ReceiptNo)
     {
         AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
 
@@ -435,9 +439,10 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         if (dtResult.Rows.Count > 0)
         {
             ShowAlertMessage("Receipt No." + ReceiptNo + "is already present in \\nBranchCode - " + dtResult.Rows[0]["BRANCHCODE"].ToString()
-                + ", Form Type - " + (dtResult.Rows[0]["FORMID"].ToString().Equals("1") ? "24Q" : dtResult.Rows[0]["FORMID"].ToString().Equals("2") ? "26Q" : "27Q")
+                + ", Form Type - " + (dtResult.Rows[0]["FORMID"].ToString().Equals("1") ? "24Q" : dtResult.Rows[0]["FORMID"].ToString().Equals("2") ? "26Q" : dtResult.Rows[0]["FORMID"].ToString().Equals("4") ? "27EQ" : "27Q")
                 + " & Quarter - Quarter" + dtResult.Rows[0]["QUARTER"].ToString());
         }
+        return dtResult.Rows.Count > 0;
     }
 
     protected void btnSubmit_Click(object sender, EventArgs e)
@@ -461,7 +466,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         DataTable dt = globalSettingFacade.CheckDuplicateRevRRNo(acknowledgementDetails);
         if (dt.Rows.Count != 0)
         {
-            ShowAlertMessage("Revised RRR No.(PRN) is already present in \\nBranchCode- " + dt.Rows[0]["BRANCHCODE"].ToString() + ", Form Type - " + (dt.Rows[0]["FORMID"].ToString().Equals("1") ? "24Q" : dt.Rows[0]["FORMID"].ToString().Equals("2") ? "26Q" : "27Q")
+            ShowAlertMessage("Revised RRR No.(PRN) is already present in \\nBranchCode- " + dt.Rows[0]["BRANCHCODE"].ToString() + ", Form Type - " + (dt.Rows[0]["FORMID"].ToString().Equals("1") ? "24Q" : dt.Rows[0]["FORMID"].ToString().Equals("2") ? "26Q" : dt.Rows[0]["FORMID"].ToString().Equals("4") ? "27EQ" : "27Q")
                                 + " & Quarter - Quarter" + dt.Rows[0]["QUARTER"].ToString());
             return;
         }
