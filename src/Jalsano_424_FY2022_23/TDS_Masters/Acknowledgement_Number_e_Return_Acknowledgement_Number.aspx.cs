@@ -195,7 +195,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
 
     protected void btnSave_Click(object sender, EventArgs e)
     {
-        AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
+        AcknowledgementFacade acknowledgementFacade = new AcknowledgementFacade();
         Acknowledgement acknowledgement = new Acknowledgement();
         Boolean isValid = false;
 
@@ -287,7 +287,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
             {
                 int FormTytpe = (int)_formType;
                 List<Acknowledgement> listForm =
-                globalSettingFacade.GetAcknowledgementDetails
+                acknowledgementFacade.GetAcknowledgementDetails
                     (
                     SessionHelper.Current.SelectedBranchID
                     , FormTytpe
@@ -374,7 +374,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 acknowledgement.RRNO = txtQ1AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ1AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter1.Value);
-                                globalSettingFacade.SaveAcknowledgementDetail(acknowledgement);
+                                acknowledgementFacade.SaveAcknowledgementDetail(acknowledgement);
                             }
                             break;
                         case 2:
@@ -387,7 +387,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 acknowledgement.RRNO = txtQ2AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ2AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter2.Value);
-                                globalSettingFacade.SaveAcknowledgementDetail(acknowledgement);
+                                acknowledgementFacade.SaveAcknowledgementDetail(acknowledgement);
                             }
                             break;
                         case 3:
@@ -400,7 +400,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 acknowledgement.RRNO = txtQ3AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ3AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter3.Value);
-                                globalSettingFacade.SaveAcknowledgementDetail(acknowledgement);
+                                acknowledgementFacade.SaveAcknowledgementDetail(acknowledgement);
                             }
                             break;
                         case 4:
@@ -413,7 +413,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 acknowledgement.RRNO = txtQ4AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ4AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter4.Value);
-                                globalSettingFacade.SaveAcknowledgementDetail(acknowledgement);
+                                acknowledgementFacade.SaveAcknowledgementDetail(acknowledgement);
                             }
                             break;
                     }
@@ -433,9 +433,9 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
 
     private bool CheckRecieptNo(int intQuarter, string ReceiptNo)
     {
-        AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
+        AcknowledgementFacade acknowledgementFacade = new AcknowledgementFacade();
 
-        DataTable dtResult = globalSettingFacade.CheckDuplicateReceiptNo(SessionHelper.Current.SelectedBranchID, (int)_formType, intQuarter, ReceiptNo);
+        DataTable dtResult = acknowledgementFacade.CheckDuplicateReceiptNo(SessionHelper.Current.SelectedBranchID, (int)_formType, intQuarter, ReceiptNo);
         if (dtResult.Rows.Count > 0)
         {
             ShowAlertMessage("Receipt No." + ReceiptNo + "is already present in \\nBranchCode - " + dtResult.Rows[0]["BRANCHCODE"].ToString()
@@ -448,7 +448,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
     protected void btnSubmit_Click(object sender, EventArgs e)
     {
 
-        AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
+        AcknowledgementFacade acknowledgementFacade = new AcknowledgementFacade();
         AcknowledgementDetails acknowledgementDetails = new AcknowledgementDetails();
 
         if (hdnRevAckID.Value.Equals("-1"))
@@ -463,7 +463,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         acknowledgementDetails.RevRRNO = txtRevRRNo.Text.Trim();
         acknowledgementDetails.RevRRDate = Common.ConvertToDateTime(dateRevRRNo.Text);
 
-        DataTable dt = globalSettingFacade.CheckDuplicateRevRRNo(acknowledgementDetails);
+        DataTable dt = acknowledgementFacade.CheckDuplicateRevRRNo(acknowledgementDetails);
         if (dt.Rows.Count != 0)
         {
             ShowAlertMessage("Revised RRR No.(PRN) is already present in \\nBranchCode- " + dt.Rows[0]["BRANCHCODE"].ToString() + ", Form Type - " + (dt.Rows[0]["FORMID"].ToString().Equals("1") ? "24Q" : dt.Rows[0]["FORMID"].ToString().Equals("2") ? "26Q" : dt.Rows[0]["FORMID"].ToString().Equals("4") ? "27EQ" : "27Q")
@@ -472,7 +472,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         }
         else
         {
-            if (globalSettingFacade.SaveRevAcknowledgementDetail(acknowledgementDetails) > 0)
+            if (acknowledgementFacade.SaveRevAcknowledgementDetail(acknowledgementDetails) > 0)
             {
                 GetRevAcknowledgement(Common.ConvertToInt(hdnAckID.Value));
                 hdnRevAckID.Value = "-1";
@@ -490,10 +490,10 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
     #region Private Method
     private void IsDeductorAvailable()
     {
-        DeductorFacade globalFacade = new DeductorFacade();
+        DeductorFacade deductorFacade = new DeductorFacade();
         Boolean IsExport = Convert.ToBoolean(ApplicationHelper.Current.License.Features[SessionHelper.Current.FinancialYear].AccessControls[Access.Access_AccDeductorExport] ? true : false);
 
-        if (globalFacade.GetDeductorCount(SessionHelper.Current.SelectedBranchID, IsExport).Equals(0))
+        if (deductorFacade.GetDeductorCount(SessionHelper.Current.SelectedBranchID, IsExport).Equals(0))
         {
             Response.Redirect("~/Deductor/Deductor.aspx");
         }
@@ -540,8 +540,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
 
     private void GetAcknowledgement()
     {
-        AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
-        List<Acknowledgement> acknowledgements = globalSettingFacade.GetAcknowledgementDetails(SessionHelper.Current.SelectedBranchID, (int)_formType);
+        AcknowledgementFacade acknowledgementFacade = new AcknowledgementFacade();
+        List<Acknowledgement> acknowledgements = acknowledgementFacade.GetAcknowledgementDetails(SessionHelper.Current.SelectedBranchID, (int)_formType);
 
         if (acknowledgements.Count >= 0)
         {
@@ -637,8 +637,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
 
     private void GetRevAcknowledgement(int acknowledgementID)
     {
-        AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
-        List<AcknowledgementDetails> revDetails = globalSettingFacade.GetRevAcknoledgementDetails(acknowledgementID);
+        AcknowledgementFacade acknowledgementFacade = new AcknowledgementFacade();
+        List<AcknowledgementDetails> revDetails = acknowledgementFacade.GetRevAcknoledgementDetails(acknowledgementID);
         var fullResult = from revDetail in revDetails
                          select new
                          {
@@ -659,8 +659,8 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
 
     private void DeleteData(int revisedAckID)
     {
-        AcknowledgementFacade globalSettingFacade = new AcknowledgementFacade();
-        if (globalSettingFacade.DeleteRevAcknoledgementDetail(revisedAckID))
+        AcknowledgementFacade acknowledgementFacade = new AcknowledgementFacade();
+        if (acknowledgementFacade.DeleteRevAcknoledgementDetail(revisedAckID))
         {
             txtRevRRNo.Text = string.Empty;
             dateRevRRNo.Text = string.Empty;
