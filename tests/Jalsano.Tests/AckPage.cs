@@ -66,11 +66,7 @@ class AckPage
         Get<MultiView>("mvwAcknowledgeNumer").Views.Add(Get<View>("vwRevisedAcknowledge"));
         Get<MultiView>("mvwAcknowledgeNumer").ActiveViewIndex = 0;
         Get<HiddenField>("hdnRevAckID").Value = "-1";
-        Get<Repeater>("rptAckNO").ItemTemplate = new CompiledTemplateBuilder(item =>
-        {
-            item.Controls.Add(new LinkButton { ID = "lnkDelete" });
-            item.Controls.Add(new Label { ID = "lblEntryType" });
-        });
+        Get<Repeater>("rptAckNO").ItemTemplate = new CompiledTemplateBuilder(item => item.Controls.Add(new LinkButton { ID = "lnkDelete" }));
         Get<Repeater>("rptAckNO").ItemDataBound += (RepeaterItemEventHandler)Delegate.CreateDelegate(typeof(RepeaterItemEventHandler), Page, "rptAckNO_ItemDataBound");
         typeof(Control).GetMethod("InitRecursive", Members).Invoke(Page, new object[] { null });
     }

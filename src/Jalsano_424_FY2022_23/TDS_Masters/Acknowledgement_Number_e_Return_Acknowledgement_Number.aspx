@@ -51,14 +51,13 @@
                     <asp:Button ID="btnClosed" runat="server" Text="Close" OnClick="btnClosed_Click" />
                     <asp:Panel ID="navPanel" runat="server" ScrollBars="Auto">
                         <asp:Repeater ID="rptAckNO" runat="server" OnItemCommand="rptAckNO_ItemCommand" OnItemDataBound="rptAckNO_ItemDataBound">
-                            <HeaderTemplate><table><tr><th>Revised RRR No.(PRN)</th><th>Date</th><th></th><th></th><th></th></tr></HeaderTemplate>
+                            <HeaderTemplate><table><tr><th>Revised RRR No.(PRN)</th><th>Date</th><th></th><th></th></tr></HeaderTemplate>
                             <ItemTemplate>
                                 <tr>
                                     <td><%# Eval("RevRRNO") %></td>
                                     <td><%# Eval("RevRRDate") %></td>
                                     <td><asp:LinkButton ID="lnkEdit" runat="server" Text="Edit" CommandName="Edit" CommandArgument='<%# Eval("RevAckID") %>' /></td>
                                     <td><asp:LinkButton ID="lnkDelete" runat="server" Text="Delete" CommandName="DeleteData" CommandArgument='<%# Eval("RevAckID") %>' /></td>
-                                    <td><asp:Label ID="lblEntryType" runat="server" /></td>
                                 </tr>
                             </ItemTemplate>
                             <FooterTemplate></table></FooterTemplate>

@@ -41,7 +41,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        string ThemeName = System.Configuration.ConfigurationManager.AppSettings["SelectTheme"] == null || System.Configuration.ConfigurationManager.AppSettings["SelectTheme"].Equals("1") ? "GreyTheme.css" : System.Configuration.ConfigurationManager.AppSettings["SelectTheme"].Equals("2") ? "BlueTheme.css" : "OrangeTheme.css";
+        string ThemeName = ConfigurationManager.AppSettings["SelectTheme"] == null || ConfigurationManager.AppSettings["SelectTheme"].Equals("1") ? "GreyTheme.css" : ConfigurationManager.AppSettings["SelectTheme"].Equals("2") ? "BlueTheme.css" : "OrangeTheme.css";
         Literal lit = new Literal();
         lit.Text = "<link href=\"" + this.Page.ResolveUrl("~/App_Themes/Standard/" + ThemeName) + "\"  \r\n            type=\"text/css\" rel=\"stylesheet\" />";
         this.Page.Header.Controls.Add(lit);
@@ -178,18 +178,17 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
     {
         if (e.Item.ItemType.Equals(ListItemType.Item) || e.Item.ItemType.Equals(ListItemType.AlternatingItem))
         {
-            Label lblEntryType = (Label)e.Item.FindControl("lblEntryType");
             LinkButton lnkDelete = (LinkButton)e.Item.FindControl("lnkDelete");
             if (ApplicationHelper.Current.License.Features[SessionHelper.Current.FinancialYear].AccessControls[Access.Access_AccNOWriteAccess])
             {
                 if (!SessionHelper.Current.AuthenticationService.AuthenticatedUser.IsSuperAdmin)
                     lnkDelete.Enabled = false;
                 else
-                    ((LinkButton)e.Item.FindControl("lnkDelete")).Attributes.Add("onclick", "return OnDelete('Are you sure you want to delete record?')");
+                    lnkDelete.Attributes.Add("onclick", "return OnDelete('Are you sure you want to delete record?')");
 
             }
             else
-                ((LinkButton)e.Item.FindControl("lnkDelete")).Attributes.Add("onclick", "return OnDelete('Are you sure you want to delete record?')");
+                lnkDelete.Attributes.Add("onclick", "return OnDelete('Are you sure you want to delete record?')");
         }
     }
 
@@ -285,13 +284,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
             //If no duplicate RRR no
             if (!isValid)
             {
-                int FormTytpe = (int)_formType;
-                List<Acknowledgement> listForm =
-                acknowledgementFacade.GetAcknowledgementDetails
-                    (
-                    SessionHelper.Current.SelectedBranchID
-                    , FormTytpe
-                    );
+                List<Acknowledgement> listForm = acknowledgementFacade.GetAcknowledgementDetails(SessionHelper.Current.SelectedBranchID, (int)_formType);
 
                 //Validate Conditions for Q1
                 if (hdnQuarter1.Value != string.Empty)
@@ -370,7 +363,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 if (CheckRecieptNo(i, txtQ1ReceiptNo.Text))
                                     break;
 
-                                acknowledgement.ReceiptNo = (txtQ1ReceiptNo.Text);
+                                acknowledgement.ReceiptNo = txtQ1ReceiptNo.Text;
                                 acknowledgement.RRNO = txtQ1AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ1AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter1.Value);
@@ -383,7 +376,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 if (CheckRecieptNo(i, txtQ2ReceiptNo.Text))
                                     break;
 
-                                acknowledgement.ReceiptNo = (txtQ2ReceiptNo.Text);
+                                acknowledgement.ReceiptNo = txtQ2ReceiptNo.Text;
                                 acknowledgement.RRNO = txtQ2AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ2AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter2.Value);
@@ -396,7 +389,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 if (CheckRecieptNo(i, txtQ3ReceiptNo.Text))
                                     break;
 
-                                acknowledgement.ReceiptNo = (txtQ3ReceiptNo.Text);
+                                acknowledgement.ReceiptNo = txtQ3ReceiptNo.Text;
                                 acknowledgement.RRNO = txtQ3AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ3AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter3.Value);
@@ -409,7 +402,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                                 if (CheckRecieptNo(i, txtQ4ReceiptNo.Text))
                                     break;
 
-                                acknowledgement.ReceiptNo = (txtQ4ReceiptNo.Text);
+                                acknowledgement.ReceiptNo = txtQ4ReceiptNo.Text;
                                 acknowledgement.RRNO = txtQ4AckNo.Text;
                                 acknowledgement.RRDate = Common.ConvertToDateTime(txtQ4AckFiledDate.Text);
                                 acknowledgement.AckID = Common.ConvertToInt(hdnQuarter4.Value);
@@ -557,7 +550,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         {
                             hdnQuarter1.Value = Convert.ToString(acknowledgements[index].AckID);
                             txtQ1ReceiptNo.Text = acknowledgements[index].ReceiptNo;
-                            txtQ1AckNo.Text = Convert.ToString(acknowledgements[index].RRNO);
+                            txtQ1AckNo.Text = acknowledgements[index].RRNO;
                             hdnQ1RRRNo.Value = acknowledgements[index].RRNO;
                             txtQ1AckFiledDate.Text = ((acknowledgements[index].RRDate != Common.DefaultDate) ? acknowledgements[index].RRDate.ToString("dd/MM/yyyy") : "");
                             hdnQuarter1EreturnDate.Value = acknowledgements[index].EReturnGeneratedDate.ToString("dd/MM/yyyy");
@@ -576,7 +569,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         {
                             hdnQuarter2.Value = Convert.ToString(acknowledgements[index].AckID);
                             txtQ2ReceiptNo.Text = acknowledgements[index].ReceiptNo;
-                            txtQ2AckNo.Text = Convert.ToString(acknowledgements[index].RRNO);
+                            txtQ2AckNo.Text = acknowledgements[index].RRNO;
                             hdnQ2RRRNo.Value = acknowledgements[index].RRNO;
                             txtQ2AckFiledDate.Text = ((acknowledgements[index].RRDate != Common.DefaultDate) ? acknowledgements[index].RRDate.ToString("dd/MM/yyyy") : "");
                             hdnQuarter2EreturnDate.Value = acknowledgements[index].EReturnGeneratedDate.ToString("dd/MM/yyyy");
@@ -595,7 +588,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         {
                             hdnQuarter3.Value = Convert.ToString(acknowledgements[index].AckID);
                             txtQ3ReceiptNo.Text = acknowledgements[index].ReceiptNo;
-                            txtQ3AckNo.Text = Convert.ToString(acknowledgements[index].RRNO);
+                            txtQ3AckNo.Text = acknowledgements[index].RRNO;
                             hdnQ3RRRNo.Value = acknowledgements[index].RRNO;
                             txtQ3AckFiledDate.Text = ((acknowledgements[index].RRDate != Common.DefaultDate) ? acknowledgements[index].RRDate.ToString("dd/MM/yyyy") : "");
                             hdnQuarter3EreturnDate.Value = acknowledgements[index].EReturnGeneratedDate.ToString("dd/MM/yyyy");
@@ -614,7 +607,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
                         {
                             hdnQuarter4.Value = Convert.ToString(acknowledgements[index].AckID);
                             txtQ4ReceiptNo.Text = acknowledgements[index].ReceiptNo;
-                            txtQ4AckNo.Text = Convert.ToString(acknowledgements[index].RRNO);
+                            txtQ4AckNo.Text = acknowledgements[index].RRNO;
                             hdnQ4RRRNo.Value = acknowledgements[index].RRNO;
                             txtQ4AckFiledDate.Text = ((acknowledgements[index].RRDate != Common.DefaultDate) ? acknowledgements[index].RRDate.ToString("dd/MM/yyyy") : "");
                             hdnQuarter4EreturnDate.Value = acknowledgements[index].EReturnGeneratedDate.ToString("dd/MM/yyyy");
