@@ -201,14 +201,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
         //check for Duplicate Entry
         if (txtQ1ReceiptNo.Text != "" && ((txtQ1ReceiptNo.Text.Equals(txtQ2ReceiptNo.Text)) || (txtQ1ReceiptNo.Text.Equals(txtQ3ReceiptNo.Text)) || (txtQ1ReceiptNo.Text.Equals(txtQ4ReceiptNo.Text))))
         {
-            if (txtQ1ReceiptNo.Text != "")
-            {
-                isValid = true;
-            }
-            else
-            {
-                isValid = false;
-            }
+            isValid = true;
 
         }
         else if ((txtQ2ReceiptNo.Text.Equals(txtQ3ReceiptNo.Text)) || (txtQ2ReceiptNo.Text.Equals(txtQ4ReceiptNo.Text)))
@@ -245,14 +238,7 @@ public partial class Acknowledgement_Number_e_Return_Acknowledgement_Number : Ba
             isValid = false;
             if (txtQ1AckNo.Text != "" && ((txtQ1AckNo.Text.Equals(txtQ2AckNo.Text)) || (txtQ1AckNo.Text.Equals(txtQ3AckNo.Text)) || (txtQ1AckNo.Text.Equals(txtQ4AckNo.Text))))
             {
-                if (txtQ1AckNo.Text != "")
-                {
-                    isValid = true;
-                }
-                else
-                {
-                    isValid = false;
-                }
+                isValid = true;
             }
             else if ((txtQ2AckNo.Text.Equals(txtQ3AckNo.Text)) || (txtQ2AckNo.Text.Equals(txtQ4AckNo.Text)))
             {
